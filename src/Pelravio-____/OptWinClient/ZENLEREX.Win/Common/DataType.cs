@@ -1,0 +1,10 @@
+namespace ZENLEREX.Win.Common
+{
+	public enum DataType
+	{
+		StringType,
+		DecimalType,
+		DateType,
+		BoolType
+	}
+}
