@@ -26,6 +26,7 @@ namespace ZENLEREX.Win.Frm
 		public FrmBill()
 		{
 			MainTableName = "MainTable";
+			GetKyYearPeriodDateObjectCode = "";
 			Controls.Add(toolBarBase);
 		}
 
