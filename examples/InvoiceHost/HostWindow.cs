@@ -22,6 +22,7 @@ namespace InvoiceHost
 		{
 			Text = "ZENLEREX - " + StaticVariable.OperationUserName;
 			IsMdiContainer = true;
+			Size = new System.Drawing.Size(1100, 760);
 			WindowState = FormWindowState.Maximized;
 			MenuItem invoice = new MenuItem("采购发票");
 			for (int i = 0; i < Invoices.GetLength(0); i++)

@@ -101,7 +101,8 @@ namespace C1.Win.C1FlexGrid
 		internal RowCollection(C1FlexGrid grid) { this.grid = grid; }
 
 		public int Fixed { get { return 1; } }
-		public int DefaultSize { get { return grid.View.RowTemplate.Height; } set { grid.View.RowTemplate.Height = value; } }
+		// Mono draws no Chinese text in a row lower than 22 pixels: rows are kept at least that high
+		public int DefaultSize { get { return grid.View.RowTemplate.Height; } set { grid.View.RowTemplate.Height = Math.Max(value, 22); } }
 		// a DataGridView holds no row without columns: the count waits for them
 		public int Count
 		{
