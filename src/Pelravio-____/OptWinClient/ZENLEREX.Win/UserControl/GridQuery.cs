@@ -34,6 +34,8 @@ namespace ZENLEREX.Win.UserControl
 				column.Name = Styles.Text(columns[i], "Name");
 				column.Caption = Styles.Text(columns[i], "Caption");
 				column.Visible = Styles.Flag(columns[i], "Visible", true);
+				if (Styles.Text(columns[i], "Width") != "")
+					column.Width = int.Parse(Styles.Text(columns[i], "Width"));
 			}
 			Rows.Count = Rows.Fixed + table.Rows.Count;
 			for (int row = 0; row < table.Rows.Count; row++)
