@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Reflection;
+using C1.Win.C1FlexGrid;
 
 namespace ZENLEREX.Win.Common
 {
@@ -40,6 +41,18 @@ namespace ZENLEREX.Win.Common
 		{
 			string text = Text(row, column);
 			return text == "" ? empty : text == "1";
+		}
+
+		/// <summary>
+		/// 表格列的名称、标题、可见及宽度取自样式
+		/// </summary>
+		public static void Column(Column column, DataRow row)
+		{
+			column.Name = Text(row, "Name");
+			column.Caption = Text(row, "Caption");
+			column.Visible = Flag(row, "Visible", true);
+			if (Text(row, "Width") != "")
+				column.Width = int.Parse(Text(row, "Width"));
 		}
 
 		public static DataType Type(DataRow row)

@@ -15,7 +15,7 @@ namespace ZENLEREX.Win.UserControl
 	public class GridInputColumn
 	{
 		public string Caption, ValidityCheckCode, ValidityCheckSql;
-		public bool Sum, NotAllowEmpty, IsDecimal;
+		public bool Sum, NotAllowEmpty;
 		//键为"{行号}"，有效时为string.Empty
 		public Hashtable ValidityValue = new Hashtable();
 	}
@@ -97,12 +97,8 @@ namespace ZENLEREX.Win.UserControl
 			{
 				DataRow style = styles[i];
 				Column column = Cols[Cols.Fixed + i];
-				column.Name = Styles.Text(style, "Name");
-				column.Caption = Styles.Text(style, "Caption");
-				column.Visible = Styles.Flag(style, "Visible", true);
+				Styles.Column(column, style);
 				column.AllowEditing = Styles.Flag(style, "AllowEditing", true);
-				if (Styles.Text(style, "Width") != "")
-					column.Width = int.Parse(Styles.Text(style, "Width"));
 				DataType type = Styles.Type(style);
 				if (type == DataType.DecimalType) column.DataType = typeof(decimal);
 				if (type == DataType.BoolType) column.DataType = typeof(bool);
@@ -112,8 +108,7 @@ namespace ZENLEREX.Win.UserControl
 					ValidityCheckCode = Styles.Text(style, "ValidityCheckCode"),
 					ValidityCheckSql = Styles.Text(style, "ValidityCheckSql"),
 					Sum = Styles.Flag(style, "Sum", false),
-					NotAllowEmpty = Styles.Flag(style, "NotAllowEmpty", false),
-					IsDecimal = type == DataType.DecimalType
+					NotAllowEmpty = Styles.Flag(style, "NotAllowEmpty", false)
 				};
 			}
 			ResetInsertRow();
@@ -142,7 +137,7 @@ namespace ZENLEREX.Win.UserControl
 		{
 			if (value is DBNull || "".Equals(value))
 				value = null;
-			if (value is string && colmns[name].IsDecimal)
+			if (value is string && Cols[name].DataType == typeof(decimal))
 				value = decimal.Parse((string)value, CultureInfo.InvariantCulture);
 			if (value is string && Cols[name].DataType == typeof(bool))
 				value = bool.Parse((string)value);

@@ -29,14 +29,7 @@ namespace ZENLEREX.Win.UserControl
 					columns.Add(style);
 			Cols.Count = Cols.Fixed + columns.Count;
 			for (int i = 0; i < columns.Count; i++)
-			{
-				Column column = Cols[Cols.Fixed + i];
-				column.Name = Styles.Text(columns[i], "Name");
-				column.Caption = Styles.Text(columns[i], "Caption");
-				column.Visible = Styles.Flag(columns[i], "Visible", true);
-				if (Styles.Text(columns[i], "Width") != "")
-					column.Width = int.Parse(Styles.Text(columns[i], "Width"));
-			}
+				Styles.Column(Cols[Cols.Fixed + i], columns[i]);
 			Rows.Count = Rows.Fixed + table.Rows.Count;
 			for (int row = 0; row < table.Rows.Count; row++)
 				for (int i = 0; i < columns.Count; i++)
