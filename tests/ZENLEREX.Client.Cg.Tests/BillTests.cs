@@ -170,8 +170,10 @@ namespace ZENLEREX.Client.Cg.Tests
 				Assert.Equal("美元", Ui.Text(bill, "ForeignCurrName"));
 				Assert.False(((MyInputText)bill.FindControl("AccRate")).ReadOnly);
 				Assert.Equal(720m, Ui.Cell(bill, 1, "MoneyBb"));
+				Assert.Contains("本币金额: 720", Ui.Grid(bill).Controls["SumLabel"].Text);
 				Ui.Type(bill, "AccRate", "7");
 				Assert.Equal(819m, Ui.Cell(bill, 1, "MoneyTotalBb"));
+				Assert.EndsWith("本币价税合计: 819.00", Ui.Grid(bill).Controls["SumLabel"].Text);
 				Ui.Type(bill, "ForeignCurrCode", "RMB");
 				Assert.True(((MyInputText)bill.FindControl("AccRate")).ReadOnly);
 				Assert.Equal(100m, Ui.Cell(bill, 1, "MoneyBb"));

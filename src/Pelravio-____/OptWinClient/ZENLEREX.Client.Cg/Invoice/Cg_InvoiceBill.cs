@@ -1002,6 +1002,7 @@ namespace ZENLEREX.Client.Cg
 					grdInput[i,"MoneyTotalBb"] = null;
 				}
 			}
+			grdInput.SumOperation();
 
 		}
 		/// <summary>
