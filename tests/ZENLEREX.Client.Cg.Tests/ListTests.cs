@@ -95,6 +95,12 @@ namespace ZENLEREX.Client.Cg.Tests
 				var list = Query(ui);
 				ui.Expect<Cg_InvoiceSelect>(w =>
 				{
+					//the ninth type shows whole, inside the window and above its buttons
+					RadioButton ninth = w.FindControl("InvoiceSelect").Controls[0].Controls.Cast<RadioButton>().Last();
+					Assert.Equal("扣货红字发票", ninth.Text);
+					for (Control shown = ninth; shown != w; shown = shown.Parent)
+						Assert.True(shown.Parent.ClientRectangle.Contains(shown.Bounds), shown.Text + " is cut off");
+					Assert.True(w.RectangleToClient(ninth.RectangleToScreen(ninth.ClientRectangle)).Bottom <= w.Controls.OfType<Button>().Min(b => b.Top));
 					((GroupRadioButton)w.FindControl("InvoiceSelect")).value = "1144";
 					Ui.PressText(w, "确定");
 					Assert.True(w.Visible);

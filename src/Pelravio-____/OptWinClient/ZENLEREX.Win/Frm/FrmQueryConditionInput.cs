@@ -2,6 +2,7 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using ZENLEREX.Win.Common;
+using ZENLEREX.Win.UserControl;
 
 namespace ZENLEREX.Win.Frm
 {
@@ -24,6 +25,15 @@ namespace ZENLEREX.Win.Frm
 			OkButton.Anchor = DefaultButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			OkButton.Bounds = new Rectangle(172, 196, 78, 26);
 			DefaultButton.Bounds = new Rectangle(258, 196, 78, 26);
+		}
+
+		//单选组伸到确定按钮处时收矮到按钮之上，其选项流入下一列
+		protected override void OnLayout(LayoutEventArgs e)
+		{
+			base.OnLayout(e);
+			foreach (Control input in Inputs)
+				if (input is GroupRadioButton && InputPanel.Top + input.Bottom + input.Margin.Bottom > OkButton.Top)
+					input.Height = OkButton.Top - InputPanel.Top - input.Top - input.Margin.Bottom;
 		}
 
 		public string InputControlsStylesCode
