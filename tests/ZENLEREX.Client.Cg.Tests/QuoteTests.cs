@@ -75,6 +75,24 @@ namespace ZENLEREX.Client.Cg.Tests
 				Ui.Click(bill, "引用");
 				Assert.Equal(20m, Ui.Cell(bill, 1, "MoneyYb"));
 				Assert.Equal(3.4m, Ui.Cell(bill, 1, "TaxMoneyYb"));
+				//order lines without quantity, or without price and amounts
+				ui.Expect<FrmBillDataSourceConsult>(w =>
+				{
+					Ui.Grid(w)[1, "Quantity"] = null;
+					Ui.Grid(w)[1, "IsSelect"] = true;
+					Ui.PressText(w, "确定");
+				});
+				Ui.Click(bill, "引用");
+				Assert.Null(Ui.Cell(bill, 1, "MoneyYb"));
+				ui.Expect<FrmBillDataSourceConsult>(w =>
+				{
+					Ui.Edit(w, 1, "Quantity", "20");
+					Ui.Grid(w)[1, "TaxPriceYb"] = Ui.Grid(w)[1, "MoneyTotalYb"] = Ui.Grid(w)[1, "MoneyYb"] = null;
+					Ui.Grid(w)[1, "IsSelect"] = true;
+					Ui.PressText(w, "确定");
+				});
+				Ui.Click(bill, "引用");
+				Assert.Null(Ui.Cell(bill, 1, "MoneyTotalYb"));
 			});
 		}
 

@@ -840,7 +840,7 @@ namespace ZENLEREX.Client.Cg
 								decPriceYb = CommonFunction.UnitPriceDeci(decMoneyYb/decQuantity);							//单价
 							}
 						}
-						else if(grdInput[i,"Quantity"].ToString().Trim() != grdInput[i,"OrderQuantity"].ToString().Trim())
+						else if(System.Convert.ToString(grdInput[i,"Quantity"]).Trim() != System.Convert.ToString(grdInput[i,"OrderQuantity"]).Trim())
 						{//根据发票计算，部分下单
 							if(grdInput[i,"TaxPriceYb"] != null)
 							{
@@ -860,10 +860,10 @@ namespace ZENLEREX.Client.Cg
 						}
 						else
 						{//数量未变化
-							decTaxPriceYb = CommonFunction.UnitPriceDeci(decimal.Parse(grdInput[i,"TaxPriceYb"].ToString()));
-							decMoneyTotalYb = CommonFunction.MoneyDeci(decimal.Parse(grdInput[i,"MoneyTotalYb"].ToString()));
+							decTaxPriceYb = CommonFunction.UnitPriceDeci(System.Convert.ToDecimal(grdInput[i,"TaxPriceYb"]));
+							decMoneyTotalYb = CommonFunction.MoneyDeci(System.Convert.ToDecimal(grdInput[i,"MoneyTotalYb"]));
 
-							decMoneyYb = CommonFunction.MoneyDeci(decimal.Parse(grdInput[i,"MoneyYb"].ToString()));
+							decMoneyYb = CommonFunction.MoneyDeci(System.Convert.ToDecimal(grdInput[i,"MoneyYb"]));
 							if(grdInput[i,"TaxMoneyYb"] != null && grdInput[i,"TaxMoneyYb"] != "")
 							{
 								decTaxMoneyYb = CommonFunction.MoneyDeci(decimal.Parse(grdInput[i,"TaxMoneyYb"].ToString()));
