@@ -290,12 +290,15 @@ namespace ZENLEREX.Client.Cg.Tests
 				ui.ExpectMessage(DialogResult.No);
 				Ui.Click(bill, "现付");
 				Assert.Equal("", Stored(bill).Tables["MainTable"].Rows[0]["NowPay"]);
+				ui.Expect<MessageWindow>(w => w.Close());	//closed from its title bar
+				Ui.Click(bill, "现付");
+				Assert.Equal("", Stored(bill).Tables["MainTable"].Rows[0]["NowPay"]);
 				ui.ExpectMessage(DialogResult.Yes);
 				Ui.Click(bill, "现付");
 				Assert.Equal("1", Stored(bill).Tables["MainTable"].Rows[0]["NowPay"]);
 				ui.ExpectMessage(DialogResult.Yes);
 				Ui.Click(bill, "现付");
-				Assert.Equal("当前单据已现付,不能重复现付！", ui.Messages[3]);
+				Assert.Equal("当前单据已现付,不能重复现付！", ui.Messages[4]);
 			});
 		}
 

@@ -41,8 +41,9 @@ namespace ZENLEREX.Win.Common
 
 		public static DialogResult Show(string text, string title, MessageBoxButtons buttons, MessageBoxIcon icon)
 		{
+			//是/否提问没有取消：从标题栏关闭即为"否"
 			using (MessageWindow window = new MessageWindow(text, title, buttons))
-				return window.ShowDialog();
+				return window.ShowDialog() == DialogResult.Cancel && buttons == MessageBoxButtons.YesNo ? DialogResult.No : window.DialogResult;
 		}
 	}
 }
