@@ -271,6 +271,7 @@ namespace ZENLEREX.Client.Cg
 				else
 					ViewWindow.ShowDialog();
 			}
+			SelectWindow.Dispose();
 		}
 		private void BrowseRowOperation(int OperationState,bool Copy)
 		{
@@ -307,6 +308,7 @@ namespace ZENLEREX.Client.Cg
 					if(this.QueryCondition!=null)
 						this.QueryOperation();
 				}
+				QueryWindow.Dispose();
 			}				
 			else if(this.QueryCondition!=null)
 				this.QueryOperation();
