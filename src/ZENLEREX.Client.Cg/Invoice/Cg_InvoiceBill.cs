@@ -511,7 +511,7 @@ namespace ZENLEREX.Client.Cg
 			{
 				this.OperationState = 1;
 
-				this.UptateInputControlStateData();
+				this.UpdateInputControlStateData();
 			}
 		}
 
@@ -560,9 +560,9 @@ namespace ZENLEREX.Client.Cg
 				this.PublicServerOperation("Cg_InvoiceReferOrderPrice_Query",dtCheck,out dsData);
 				if(dsData!=null && dsData.Tables["ReturnTable"]!=null && dsData.Tables["ReturnTable"].Rows.Count>0)
 				{
-					Cg_InvoiceReferOrderPriceList Cg_InvoiceReferOrderPriceList = new Cg_InvoiceReferOrderPriceList();
-					Cg_InvoiceReferOrderPriceList.ReturnTable = dsData.Tables["ReturnTable"];
-					if(Cg_InvoiceReferOrderPriceList.ShowDialog()!=DialogResult.OK)
+					Cg_InvoiceReferOrderPriceList PriceListWindow = new Cg_InvoiceReferOrderPriceList();
+					PriceListWindow.ReturnTable = dsData.Tables["ReturnTable"];
+					if(PriceListWindow.ShowDialog()!=DialogResult.OK)
 					{
 						return;
 					}
@@ -621,28 +621,28 @@ namespace ZENLEREX.Client.Cg
 			GridInput grdInput = (GridInput)this.FindControl(this.GridInputName);
 			if((sender is MenuItem && ((MenuItem)sender).Index == 1) || this.BillIdNumberCode == "1144")   //采购发票
 			{
-				Cg_InvoiceReferBlueInvoiceDsc Cg_InvoiceRefersBlueInvoiceDsc = new Cg_InvoiceReferBlueInvoiceDsc();
-				Cg_InvoiceRefersBlueInvoiceDsc.GridName="Grid";
+				Cg_InvoiceReferBlueInvoiceDsc BlueInvoiceWindow = new Cg_InvoiceReferBlueInvoiceDsc();
+				BlueInvoiceWindow.GridName="Grid";
 				
 				switch(this.BillIdNumberCode)
 				{
 					case "1103":
-						Cg_InvoiceRefersBlueInvoiceDsc.ServerQueryOperationObjectCode="Cg_Invoice_CInvoiceQuery";break;//转退
+						BlueInvoiceWindow.ServerQueryOperationObjectCode="Cg_Invoice_CInvoiceQuery";break;//转退
 					case "1105":
-						Cg_InvoiceRefersBlueInvoiceDsc.ServerQueryOperationObjectCode = "Cg_Invoice_EInvoiceQuery";break;//赊退
+						BlueInvoiceWindow.ServerQueryOperationObjectCode = "Cg_Invoice_EInvoiceQuery";break;//赊退
 					case "1144":
-						Cg_InvoiceRefersBlueInvoiceDsc.ServerQueryOperationObjectCode = "Cg_Invoice_FInvoiceQuery";break;//扣货
+						BlueInvoiceWindow.ServerQueryOperationObjectCode = "Cg_Invoice_FInvoiceQuery";break;//扣货
 				}
-				Cg_InvoiceRefersBlueInvoiceDsc.ShowDialog();
-				if (Cg_InvoiceRefersBlueInvoiceDsc.SelectData != null)
+				BlueInvoiceWindow.ShowDialog();
+				if (BlueInvoiceWindow.SelectData != null)
 				{
 					grdInput.ReferenceDataOperation = true;
-					grdInput.GridDataSource=Cg_InvoiceRefersBlueInvoiceDsc.SelectData.Tables[0];
-					Cg_InvoiceRefersBlueInvoiceDsc.SelectData.Tables[0].TableName = this.MainTableName;
+					grdInput.GridDataSource=BlueInvoiceWindow.SelectData.Tables[0];
+					BlueInvoiceWindow.SelectData.Tables[0].TableName = this.MainTableName;
 					grdInput.ReferenceDataOperation = false;
 					//调用支类的函数
-					this.BillBrowseData(Cg_InvoiceRefersBlueInvoiceDsc.SelectData,true);
-					this.UptateInputControlStateData();
+					this.BillBrowseData(BlueInvoiceWindow.SelectData,true);
+					this.UpdateInputControlStateData();
 
 					this.FindControl("OrderCode").Text="";
 					for(int i=grdInput.Rows.Fixed;i<grdInput.AvailabilityDataRows + grdInput.Rows.Fixed;i++)
@@ -773,34 +773,34 @@ namespace ZENLEREX.Client.Cg
 			}
 			else
 			{
-				Cg_InvoiceReferOrderDsc Cg_InvoiceRefersOrderDsc = new Cg_InvoiceReferOrderDsc();
-				Cg_InvoiceRefersOrderDsc.GridName="Grid";
+				Cg_InvoiceReferOrderDsc OrderWindow = new Cg_InvoiceReferOrderDsc();
+				OrderWindow.GridName="Grid";
 
 				switch(this.BillIdNumberCode)
 				{
 					case "1100":
-						Cg_InvoiceRefersOrderDsc.ServerQueryOperationObjectCode="Cg_Invoice_TOrderQuery";break;//转入
+						OrderWindow.ServerQueryOperationObjectCode="Cg_Invoice_TOrderQuery";break;//转入
 					case "1101":
-						Cg_InvoiceRefersOrderDsc.ServerQueryOperationObjectCode="Cg_Invoice_OrderQuery";break;//赊购
+						OrderWindow.ServerQueryOperationObjectCode="Cg_Invoice_OrderQuery";break;//赊购
 					case "1102":
-						Cg_InvoiceRefersOrderDsc.ServerQueryOperationObjectCode="Cg_Invoice_TOrderQuery";break;//转入
+						OrderWindow.ServerQueryOperationObjectCode="Cg_Invoice_TOrderQuery";break;//转入
 					case "1104":
-						Cg_InvoiceRefersOrderDsc.ServerQueryOperationObjectCode="Cg_Invoice_OrderQuery";break;//赊购
+						OrderWindow.ServerQueryOperationObjectCode="Cg_Invoice_OrderQuery";break;//赊购
 					case "1103":
-						Cg_InvoiceRefersOrderDsc.ServerQueryOperationObjectCode="Cg_Invoice_TRedOrderQuery";break;//转退
+						OrderWindow.ServerQueryOperationObjectCode="Cg_Invoice_TRedOrderQuery";break;//转退
 					case "1105":
-						Cg_InvoiceRefersOrderDsc.ServerQueryOperationObjectCode="Cg_Invoice_RedOrderQuery";break;//赊退
+						OrderWindow.ServerQueryOperationObjectCode="Cg_Invoice_RedOrderQuery";break;//赊退
 				}
-				Cg_InvoiceRefersOrderDsc.ShowDialog();
-				if (Cg_InvoiceRefersOrderDsc.SelectData != null)
+				OrderWindow.ShowDialog();
+				if (OrderWindow.SelectData != null)
 				{
 					grdInput.ReferenceDataOperation = true;
-					grdInput.GridDataSource=Cg_InvoiceRefersOrderDsc.SelectData.Tables[0];
-					Cg_InvoiceRefersOrderDsc.SelectData.Tables[0].TableName = this.MainTableName;
+					grdInput.GridDataSource=OrderWindow.SelectData.Tables[0];
+					OrderWindow.SelectData.Tables[0].TableName = this.MainTableName;
 					grdInput.ReferenceDataOperation = false;
 					//调用支类的函数
-					this.BillBrowseData(Cg_InvoiceRefersOrderDsc.SelectData,true);
-					this.UptateInputControlStateData();
+					this.BillBrowseData(OrderWindow.SelectData,true);
+					this.UpdateInputControlStateData();
 					this.FindControl("BlueInvoiceCode").Text ="";
 					for(int i=grdInput.Rows.Fixed;i<grdInput.AvailabilityDataRows + grdInput.Rows.Fixed;i++)
 					{
@@ -1047,7 +1047,7 @@ namespace ZENLEREX.Client.Cg
 			return blnJudge;
 		}
 
-		private void UptateInputControlStateData()
+		private void UpdateInputControlStateData()
 		{
 			if(((MyInputText)this.FindControl("OrderCode")).Text != "" && ((MyInputText)this.FindControl("OrderCode")).Text != "null" || 
 				((MyInputText)this.FindControl("BlueInvoiceCode")).Text != "" && ((MyInputText)this.FindControl("BlueInvoiceCode")).Text != "null")
@@ -1209,7 +1209,7 @@ namespace ZENLEREX.Client.Cg
 			if(this.OperationState == 0)
 			{
 				this.GetBillIdCodeOperation();
-				this.ExecuteJuageOjbectSql();
+				this.ExecuteJudgeObjectSql();
 			}
 			if(this.OperationState == 2)
 			{
@@ -1236,14 +1236,14 @@ namespace ZENLEREX.Client.Cg
 				case "AddButton" : //新增按钮
 					this.OperationState = 0;
 					this.BillCodeChange();
-					this.UptateInputControlStateData();
+					this.UpdateInputControlStateData();
 					break;
 				case "UpdateButton" : //修改按钮
 					this.UpdateButtonOperation();
 					break;
 				case "QuitButton" : //放弃按钮
 					this.QuitButtonOperation();
-					this.ExecuteJuageOjbectSql();
+					this.ExecuteJudgeObjectSql();
 					break;
 				case "SaveButton" : //保存按钮
 					this.SaveButtonOperation();
@@ -2515,7 +2515,7 @@ namespace ZENLEREX.Client.Cg
 		{
 			sSupMaterialCode = "";
 			sSupMaterialName = "";
-			bool bRestult = false;
+			bool bResult = false;
 			DataSet dsData;
 			if(sSupplierCode != "" && sMaterialCode != "")
 			{
@@ -2530,7 +2530,7 @@ namespace ZENLEREX.Client.Cg
 					{
 						sSupMaterialCode = dsData.Tables["QuoteSuppMaterial"].Rows[0]["SupMaterialCode"].ToString().Trim();
 						sSupMaterialName = dsData.Tables["QuoteSuppMaterial"].Rows[0]["SupMaterialName"].ToString().Trim();
-						bRestult = true;
+						bResult = true;
 					}
 				}
 				if(dsData!=null)
@@ -2542,7 +2542,7 @@ namespace ZENLEREX.Client.Cg
 					dtCondition.Dispose();
 				}
 			}
-			return bRestult;
+			return bResult;
 		}
 		#endregion
 
@@ -2667,7 +2667,7 @@ namespace ZENLEREX.Client.Cg
 			grdInput.Cols["MoneyYb"].AllowEditing = true;
 		}
 
-		private void ExecuteJuageOjbectSql()
+		private void ExecuteJudgeObjectSql()
 		{
 			#region 判断型系统参数
 			ZENLEREX.Win.UserControl.MyInputText myInput = 
@@ -2702,9 +2702,9 @@ namespace ZENLEREX.Client.Cg
 				#endregion
 				#region 准备表参数
 				//准备参数
-				ZENLEREX.Win.Common.DecomposeObjectName cocd1 = 
+				ZENLEREX.Win.Common.DecomposeObjectName decomposeObjectName = 
 					new ZENLEREX.Win.Common.DecomposeObjectName();
-				System.Collections.Hashtable htinput=cocd1.Execute(myInput.ValidityCheckSql);
+				System.Collections.Hashtable htinput=decomposeObjectName.Execute(myInput.ValidityCheckSql);
 
 				if(htinput.Count!=0)
 				{
