@@ -74,38 +74,38 @@ namespace ZENLEREX.Client.Cg
 		private void OkButton_Click(object sender, EventArgs e)
 		{
 			_sBillCode   =((GroupRadioButton)this.FindControl("InvoiceSelect")).value;
-			string str="";
+			string EditKeyStr="";
             switch (_sBillCode)
             {
                 case "1100":
-                    str = "Cg_StartCInvoice_Edit";
+                    EditKeyStr = "Cg_StartCInvoice_Edit";
                     break;
                 case "1101":
-                    str = "Cg_StartEInvoice_Edit";
+                    EditKeyStr = "Cg_StartEInvoice_Edit";
                     break;
                 case "1102":
-                    str = "Cg_CBInvoiceInput_Edit";
+                    EditKeyStr = "Cg_CBInvoiceInput_Edit";
                     break;
                 case "1103":
-                    str = "Cg_CRInvoiceInput_Edit";
+                    EditKeyStr = "Cg_CRInvoiceInput_Edit";
                     break;
                 case "1104":
-                    str = "Cg_EBInvoiceInput_Edit";
+                    EditKeyStr = "Cg_EBInvoiceInput_Edit";
                     break;
                 case "1105":
-                    str = "Cg_ERInvoiceInput_Edit";
+                    EditKeyStr = "Cg_ERInvoiceInput_Edit";
                     break;
                 case "1142":
-                    str = "Cg_StartDInvoice_Edit";
+                    EditKeyStr = "Cg_StartDInvoice_Edit";
                     break;
                 case "1143":
-                    str = "Cg_DueInvoiceInput_Edit";
+                    EditKeyStr = "Cg_DueInvoiceInput_Edit";
                     break;
                 case "1144":
-                    str = "Cg_FRInvoiceInput_Edit";
+                    EditKeyStr = "Cg_FRInvoiceInput_Edit";
                     break;
             }
-			if (!CommonFunction.Security(str)) _sBillCode="";
+			if (!CommonFunction.Security(EditKeyStr)) _sBillCode="";
 			else this.Close();
 		}
 
