@@ -411,10 +411,9 @@ namespace ZENLEREX.Client.Cg
 			}
 			if(!this.BillDataValidity()) return;
 
-			DataSet dsBill = new DataSet();
+			DataSet dsBill = this.GetBillData;
 			DataSet dsReturn = null;
 
-			dsBill = this.GetBillData;
 
 			switch(this.OperationState)
 			{
@@ -1011,7 +1010,6 @@ namespace ZENLEREX.Client.Cg
 		/// <returns></returns>
 		private bool ThisBillDataValidity(ZENLEREX.Win.UserControl.GridInput _GridInput)
 		{
-			bool blnJudge = true;
 			int fixRow = _GridInput.Rows.Fixed;
 			for(int i=fixRow;i<_GridInput.Rows.Count;i++)
 			{
@@ -1044,13 +1042,13 @@ namespace ZENLEREX.Client.Cg
 					}
 				}
 			}
-			return blnJudge;
+			return true;
 		}
 
 		private void UpdateInputControlStateData()
 		{
-			if(((MyInputText)this.FindControl("OrderCode")).Text != "" && ((MyInputText)this.FindControl("OrderCode")).Text != "null" || 
-				((MyInputText)this.FindControl("BlueInvoiceCode")).Text != "" && ((MyInputText)this.FindControl("BlueInvoiceCode")).Text != "null")
+			if(this.FindControl("OrderCode").Text != "" && this.FindControl("OrderCode").Text != "null" || 
+				this.FindControl("BlueInvoiceCode").Text != "" && this.FindControl("BlueInvoiceCode").Text != "null")
 			{
 				GridInput grdInput = (GridInput)this.FindControl(this.GridInputName);
 				grdInput.ShowFixedRowInput = true;
@@ -1426,7 +1424,7 @@ namespace ZENLEREX.Client.Cg
 				}
 			}
 			
-			if(this.FindControl("isActiveButton").Text.ToString()=="0" || this.FindControl("isActiveButton").Text.ToString()==""||this.FindControl("isActiveButton").Text.ToString()=="False")
+			if(this.FindControl("isActiveButton").Text=="0" || this.FindControl("isActiveButton").Text==""||this.FindControl("isActiveButton").Text=="False")
 			{
 			if(e.ColumnName == "Quantity")
 			{
@@ -2092,7 +2090,7 @@ namespace ZENLEREX.Client.Cg
 			}
 			if (e.ColumnName == "SupMaterialCode" || e.ColumnName == "SupMaterialName" || e.ColumnName == "MaterialCode")
 			{
-				if(((GridInput)sender).Colmns[e.ColumnName].ValidityValue["{" + e.Row.ToString() + "}"] == string.Empty)
+				if(grdInput.Colmns[e.ColumnName].ValidityValue["{" + e.Row.ToString() + "}"] == string.Empty)
 				{
 					if(grdInput[e.Row,"Quantity"] != null)
 						decQuantity = CommonFunction.NumberDeci(decimal.Parse(grdInput[e.Row,"Quantity"].ToString()));
@@ -2426,7 +2424,7 @@ namespace ZENLEREX.Client.Cg
 					this.RefreshSuppMaterial(_GridInput,i);
 				}
 			}
-			if(_MyInputText.Name == this.FindControl("ForeignCurrCode").Name.ToString().Trim())
+			if(_MyInputText.Name == this.FindControl("ForeignCurrCode").Name.Trim())
 			{
 				this.ControlAccRate();
 				this.AccRateChange();
@@ -2460,7 +2458,7 @@ namespace ZENLEREX.Client.Cg
 						StaticVariable.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.Error);
 					_GridInput.Focus();
 					_GridInput.Select(iRow,_GridInput.Cols["PriceYb"].Index);
-					SendKeys.Send(' '.ToString());
+					SendKeys.Send(" ");
 					return false;
 				}
 			}
@@ -2472,7 +2470,7 @@ namespace ZENLEREX.Client.Cg
 						StaticVariable.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.Error);
 					_GridInput.Focus();
 					_GridInput.Select(iRow,_GridInput.Cols["TaxPriceYb"].Index);
-					SendKeys.Send(' '.ToString());
+					SendKeys.Send(" ");
 					return false;
 				}
 			}
@@ -2659,8 +2657,8 @@ namespace ZENLEREX.Client.Cg
 		{
 			ZENLEREX.Win.UserControl.GridInput grdInput = (ZENLEREX.Win.UserControl.GridInput)this.FindControl(this.GridInputName);			
 			Cg_InvoiceActive CgInvoiceActive = new Cg_InvoiceActive();
-			CgInvoiceActive.sInvoiceMainID=base.FindControl("InvoiceMainID").Text.ToString();
-			CgInvoiceActive.isActive=base.FindControl("isActiveButton").Text.ToString();
+			CgInvoiceActive.sInvoiceMainID=base.FindControl("InvoiceMainID").Text;
+			CgInvoiceActive.isActive=base.FindControl("isActiveButton").Text;
 			CgInvoiceActive.ShowDialog();			
 			base.FindControl("isActiveButton").Text = CgInvoiceActive.isActive;
 			if(CgInvoiceActive.sDialogResult.Trim()!="")
@@ -2714,11 +2712,11 @@ namespace ZENLEREX.Client.Cg
 						Control cl;
 						cl=CommonFunction.FindControl(this,strObjectCode);
 						string strInputValue="";
-						if(cl.GetType()==new ZENLEREX.Win.UserControl.MyInputText().GetType())
+						if(cl.GetType()==typeof(ZENLEREX.Win.UserControl.MyInputText))
 						{
 							strInputValue=cl.Text;
 						}
-						if(cl.GetType()==new ZENLEREX.Win.UserControl.InputComboBox().GetType())
+						if(cl.GetType()==typeof(ZENLEREX.Win.UserControl.InputComboBox))
 						{
 							strInputValue=((ZENLEREX.Win.UserControl.InputComboBox)cl).Value;
 						}
@@ -2734,7 +2732,7 @@ namespace ZENLEREX.Client.Cg
 				DataSet dsInput=new DataSet();
 				dsInput.Tables.Add(dtInOperation);
 				dsInput.Tables.Add(QueryConditionCopy);
-				DataSet dsReturn=new DataSet();
+				DataSet dsReturn;
 
 				if(StaticVariable.sZENLEREXWebService.Execute(dsInput,out dsReturn))
 				{
@@ -2745,7 +2743,7 @@ namespace ZENLEREX.Client.Cg
 						string strReturnObjectName=dvRetable[j]["ObjectName"].ToString().Trim();
 						string strReturnDataField=dvRetable[j]["DataField"].ToString().Trim();
 						Control clReturn=CommonFunction.FindControl(this,strReturnObjectName);
-						if(clReturn.GetType()==new ZENLEREX.Win.UserControl.MyInputText().GetType())
+						if(clReturn.GetType()==typeof(ZENLEREX.Win.UserControl.MyInputText))
 						{
 							ZENLEREX.Win.UserControl.MyInputText mc=(ZENLEREX.Win.UserControl.MyInputText)clReturn;
 							if(strReturnDataField=="null")
