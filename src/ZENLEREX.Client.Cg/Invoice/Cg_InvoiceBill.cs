@@ -618,7 +618,7 @@ namespace ZENLEREX.Client.Cg
 		private void QuoteButtonOperation(object sender, EventArgs e)
 		{
 			GridInput grdInput = (GridInput)this.FindControl(this.GridInputName);
-			if((sender is MenuItem && ((MenuItem)sender).Index == 1) || this.BillIdNumberCode == "1144")   //采购发票
+			if((sender is MenuItem && ((MenuItem)sender).Index == this.BlueInvoiceItem.Index) || this.BillIdNumberCode == "1144")   //采购发票
 			{
 				Cg_InvoiceReferBlueInvoiceDsc BlueInvoiceWindow = new Cg_InvoiceReferBlueInvoiceDsc();
 				BlueInvoiceWindow.GridName="Grid";
