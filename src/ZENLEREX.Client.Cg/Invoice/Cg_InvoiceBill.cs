@@ -414,7 +414,6 @@ namespace ZENLEREX.Client.Cg
 			DataSet dsBill = this.GetBillData;
 			DataSet dsReturn = null;
 
-
 			switch(this.OperationState)
 			{
 				case 0 : 
